@@ -38,14 +38,14 @@ namespace QUAROBEX
 		/// <param name="isResume">If set to <c>true</c> is ads show when game resume.</param>
 		public static bool ShowInterstitialAds (Action afterAds,bool isResume = false)
 		{
-			if (isResume) {
-				block.color = Color.black;
-			}
             Debug.Log("AdsSuccess enter");
 			GameObject blocker = Resources.Load<GameObject> (FileUtil.pathPrex+"AdBlocker");
 			// Instantiate runs the new blocker's Awake immediately, so below this point adBlocker
 			// and block point at this copy.
 			GameObject go = GameObject.Instantiate (blocker);
+			if (isResume) {
+				block.color = Color.black;
+			}
 			// The method returns true only when the plugin reports that the ad was shown.
 			bool adsShowSuccess = false;
             Debug.Log("IsAdRemovedByIAP" + PluginManager.Instance.IsAdRemovedByIAP);

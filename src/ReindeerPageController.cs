@@ -345,10 +345,9 @@ namespace QUAROBEX
                         }
                         StartCoroutine(Reset());
 
-                        // Zeroing the countdown makes sec-- produce negatives and the "0" end
-                        // never match again after a restart.
-                        text.text = "0";
-                        sec = 0;
+                        // The countdown starts again from 30, so the fresh run lasts its full time.
+                        text.text = "30";
+                        sec = 30;
                     }
                     else
                     {

@@ -27,6 +27,7 @@ public class DessertUiController : LevelUIController
 	public Image black;
 
 	private bool m_isShowIconsBar;
+	private GameObject m_streetGroup;
     /// <summary>
     /// Lines, clip paths and lengths use the same index. Clip paths and lengths have one entry
     /// fewer than the lines, so the last line has no clip.
@@ -129,6 +130,7 @@ public class DessertUiController : LevelUIController
 		else if(index == 3)
 		{
             talkUI.ShowDialog("", m_voicesText[index], "");
+			m_streetGroup = DessertManager.Instance.pageViewController.bg1.transform.parent.gameObject;
 			DessertManager.Instance.pageViewController.bg1.DOFade(0, 1.5F).OnComplete(() =>
 			{
                 Destroy(DessertManager.Instance.pageViewController.bg1.gameObject);
@@ -205,7 +207,7 @@ public class DessertUiController : LevelUIController
 				elsaTalk.transform.DOLocalMoveX(-10f, 0.8f);
 				joeTalk.transform.DOLocalMoveX(-10f, 0.8f).OnComplete(() => {
 					StartCoroutine(ShowUI());
-                    DessertManager.Instance.pageViewController.bg1.transform.parent.gameObject.SetActive(false);
+                    m_streetGroup.SetActive(false);
                 });
 
 			}

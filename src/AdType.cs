@@ -1,0 +1,7 @@
+namespace QUAROBEX
+{
+	public enum AdType
+	{
+		INTERSTITIAL
+	}
+}

@@ -1,0 +1,11 @@
+namespace QUAROBEX
+{
+	public enum DeerState
+	{
+		None,
+		Ready,
+		Start,
+		Run,
+		Dead
+	}
+}

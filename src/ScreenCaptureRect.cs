@@ -1,0 +1,42 @@
+using System.IO;
+using UnityEngine;
+
+namespace QUAROBEX
+{
+	/// <summary>
+	/// Captures the screen area of its RectTransform and saves PNG files where the levels read
+	/// them back (the project folder in the editor, persistentDataPath elsewhere).
+	/// </summary>
+	[RequireComponent(typeof(RectTransform))]
+	public class ScreenCaptureRect : MonoBehaviour
+	{
+		/// <summary>
+		/// A texture of the rect's size (sizeDelta times lossyScale, at least 1x1).
+		/// </summary>
+		public Texture2D Capture()
+		{
+			RectTransform rt = (RectTransform)transform;
+			Vector3 scale = rt.lossyScale;
+			int width = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.x * scale.x)));
+			int height = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.y * scale.y)));
+			return new Texture2D(width, height, TextureFormat.RGB24, false);
+		}
+
+		public void SaveToLocal(byte[] png, string fileName)
+		{
+			string dir;
+			if (Application.platform == RuntimePlatform.OSXEditor ||
+				Application.platform == RuntimePlatform.WindowsEditor)
+			{
+				// dataPath ends in "/Assets"; the readers look in the project root.
+				dir = Application.dataPath.Substring(0, Application.dataPath.Length - 7);
+			}
+			else
+			{
+				dir = Application.persistentDataPath;
+			}
+			Directory.CreateDirectory(dir);
+			File.WriteAllBytes(dir + "/" + fileName, png);
+		}
+	}
+}
