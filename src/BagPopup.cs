@@ -227,6 +227,7 @@ namespace QUAROBEX
 		public void Delete()
 		{
 			belt.sprite = ResManager.Instance.GetAsset(FileUtil.pathPrex + "Package/belt1.png", ResManager.AssetPath.StreamingAssets).sprite;
+			GameData.Instance.beltIndex = 1;
 			bagPainter.ClearCanvas();
 			linePainter.ClearCanvas();
 			figure.sprite = null;

@@ -11,12 +11,15 @@ namespace QUAROBEX
 	public class ScreenCaptureRect : MonoBehaviour
 	{
 		/// <summary>
-		/// A texture of the rect's size (sizeDelta times lossyScale, at least 1x1).
+		/// A texture of the rect's size on screen (sizeDelta times lossyScale in world units, times the
+		/// main camera's pixels per unit; at least 1x1).
 		/// </summary>
 		public Texture2D Capture()
 		{
 			RectTransform rt = (RectTransform)transform;
-			Vector3 scale = rt.lossyScale;
+			Camera cam = Camera.main;
+			float ppu = cam != null ? cam.WorldToScreenPoint(Vector3.right).x - cam.WorldToScreenPoint(Vector3.zero).x : 1;
+			Vector3 scale = rt.lossyScale * ppu;
 			int width = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.x * scale.x)));
 			int height = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.y * scale.y)));
 			return new Texture2D(width, height, TextureFormat.RGB24, false);

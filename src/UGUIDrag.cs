@@ -48,7 +48,7 @@ namespace QUAROBEX
         {
             if (!m_dragEnable || m_isTweening || m_isDragging) return;
             if (dragTarget == null) dragTarget = transform;
-            m_startPos = dragTarget.position;
+            m_startPos = dragTarget.localPosition;
             m_hasStartPos = true;
             m_isDragging = true;
             if (OnBeginDragAction != null) OnBeginDragAction(this, eventData);
@@ -82,20 +82,20 @@ namespace QUAROBEX
         }
 
         /// <summary>
-        /// Stops following the pointer and tweens back to the start place; drag is enabled again once back.
+        /// Stops following the pointer and tweens back to the start place (local: a tool comes back to its slot even if its bar moved); drag is enabled again once back.
         /// </summary>
         public void BackPosition()
         {
             m_isDragging = false;
             if (m_isTweening) return;
-            if (!m_hasStartPos || dragTarget.position == m_startPos)
+            if (!m_hasStartPos || dragTarget.localPosition == m_startPos)
             {
                 m_dragEnable = true;
                 return;
             }
             m_isTweening = true;
             if (OnTweenStartAction != null) OnTweenStartAction(this);
-            dragTarget.DOMove(m_startPos, backTime).OnComplete(() =>
+            dragTarget.DOLocalMove(m_startPos, backTime).OnComplete(() =>
             {
                 m_isTweening = false;
                 m_dragEnable = true;

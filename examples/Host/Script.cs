@@ -33,7 +33,7 @@ namespace Host
             switch (p[0])
             {
                 case "tap": Tap(a); break;
-                case "drag": Drag(a, b, p.Length > 3 ? F(p[3]) : 0); break;
+                case "drag": Drag(a, b, p.Length > 3 && Num(p[3]) ? F(p[3]) : 0, p.Length > 3 && !Num(p[3]) ? p : null); break;
                 case "hold":
                     EngineHost.PointerDown(a);
                     EngineHost.Run(F(p[2]));
@@ -86,19 +86,28 @@ namespace Host
             EngineHost.Step();
         }
 
-        static void Drag(GameObject a, GameObject b, float stay)
+        static bool Num(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+
+        // `drag A B C` goes on from B to C in the same drag; C is looked up once B is reached (it may show meanwhile).
+        static void Drag(GameObject a, GameObject b, float stay, string[] via = null)
         {
             Vector3 p0 = EngineHost.ScreenPos(a), p1 = EngineHost.ScreenPos(b);
             EngineHost.BeginDrag(a, p0);
             EngineHost.Step();
-            for (int i = 1; i <= 10; i++)
-            {
-                EngineHost.Drag(a, Vector3.Lerp(p0, p1, i / 10f));
-                EngineHost.Step();
-            }
+            Move(a, p0, p1);
+            if (via != null) Move(a, p0 = p1, p1 = EngineHost.ScreenPos(Find(via, 3)));
             EngineHost.Run(stay);
             EngineHost.EndDrag(a, p1);
             EngineHost.Step();
+        }
+
+        static void Move(GameObject a, Vector3 from, Vector3 to)
+        {
+            for (int i = 1; i <= 10; i++)
+            {
+                EngineHost.Drag(a, Vector3.Lerp(from, to, i / 10f));
+                EngineHost.Step();
+            }
         }
 
         // Drags a back and forth over b's area in rows close enough for the painters' brush to cover it.

@@ -9,7 +9,8 @@ namespace UnityEngine
         internal bool m_awoken, m_live, m_started; // Awake ran; OnEnable ran (not yet disabled); Start ran
 
         public GameObject gameObject => m_go;
-        public Transform transform => m_go?.transform;
+        // Like Unity, a destroyed component's transform can no longer be reached.
+        public Transform transform => m_destroyed && !(this is Transform) ? throw new NullReferenceException("The object of type " + GetType().Name + " has been destroyed but you are still trying to access it.") : m_go?.transform;
         public override string name { get => m_go?.name; set { if (m_go != null) m_go.name = value; } }
         public string tag { get => m_go.tag; set => m_go.tag = value; }
         internal virtual bool EnabledSelf => true;

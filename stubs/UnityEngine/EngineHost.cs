@@ -270,6 +270,8 @@ namespace UnityEngine
             if (!go) return false;
             var pos = at ?? ScreenPos(go);
             Input.Set(pos, press ?? Input.GetMouseButton(0));
+            // An object whose own Graphic is not a raycast target is not hit: the pointer moves, no handler gets it.
+            if (go.m_comps.Exists(c => c is UI.Graphic g && !g.raycastTarget)) return false;
             for (var t = go.transform; t != null; t = t.m_parent)
             {
                 var hs = t.gameObject.m_comps.FindAll(c => c is T && c.m_live && !c.m_destroyed);

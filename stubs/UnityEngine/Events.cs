@@ -44,12 +44,12 @@ namespace UnityEngine.Events
             return null;
         }
 
-        // Instantiate: calls bound to an object of the copied hierarchy move to its copy; closures stay as they are.
+        // Instantiate: calls bound to (or with a fixed argument in) the copied hierarchy move to its copy; closures stay as they are.
         public object CloneFor(Func<object, object> remap)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var p in m_Persistent)
-                copy.m_Persistent.Add(new PersistentCall { target = (remap(p.target) as Object) ?? p.target, method = p.method, args = p.args });
+                copy.m_Persistent.Add(new PersistentCall { target = (remap(p.target) as Object) ?? p.target, method = p.method, args = Array.ConvertAll(p.args, remap.Invoke) });
             foreach (var d in m_Calls)
             {
                 object other = d.Target is Object target ? remap(target) : null;

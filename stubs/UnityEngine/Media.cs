@@ -46,9 +46,11 @@ namespace UnityEngine
         public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
     }
 
-    // A play is traced as "particle: <object name>".
+    // A play is traced as "particle: <object name>"; with playOnAwake it plays when its object wakes (a prefab's copy).
     public class ParticleSystem : Component
     {
+        public bool playOnAwake;
+        void Awake() { if (playOnAwake) Play(); }
         public void Play() => EngineHost.Trace("particle: " + name);
     }
 
