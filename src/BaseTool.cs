@@ -20,7 +20,7 @@ namespace QUAROBEX
         /// <summary>
         /// A premium tool stays locked until it is unlocked or the full version is owned.
         /// </summary>
-        public bool isLocked
+        private bool isLocked
         {
             get
             {
@@ -38,7 +38,7 @@ namespace QUAROBEX
             ShowLock(isLocked);
         }
 
-        protected virtual void Update()
+        private void Update()
         {
             if (drager != null && drager.isDragging) OnToolHold();
         }

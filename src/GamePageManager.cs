@@ -12,7 +12,7 @@ namespace QUAROBEX
 	/// </summary>
 	public abstract class GamePageManager : BasePageManager
 	{
-		protected virtual void Start()
+		private void Start()
 		{
 			if (PluginManager.Instance == null)
 			{
@@ -48,16 +48,11 @@ namespace QUAROBEX
 		protected abstract void OnLoadingRemoved();
 
 		/// <summary>
-		/// Unlocks the paid (Full_Level) tools of the scene's level UI. Runs on Start when the full
-		/// version is owned and on "event_unlock_level" after a purchase.
+		/// Unlocks the scene's paid contents. Runs on Start when the full version is owned and on
+		/// "event_unlock_level" after a purchase.
 		/// </summary>
 		protected virtual void OnUnlockContents()
 		{
-			LevelUIController ui = FindObjectOfType<LevelUIController>();
-			if (ui != null)
-			{
-				ui.UnlockLevels();
-			}
 		}
 
 		/// <summary>

@@ -52,6 +52,7 @@ namespace QUAROBEX
                 Debug.Log("iap: purchased " + FullVersionId);
                 // The open level's manager and popups unlock their icons on this event.
                 Messenger.DispatchEvent("event_unlock_level");
+                // The premium first-bar tools: not every manager's OnUnlockContents reaches them.
                 foreach (LevelUIController ui in FindObjectsOfType<LevelUIController>())
                 {
                     ui.UnlockLevels();

@@ -6,13 +6,13 @@ using UnityEngine.SceneManagement;
 namespace QUAROBEX
 {
 	/// <summary>
-	/// The loading screen: it waits the given delay, loads the scene and removes itself a moment
-	/// later. It lives across the scene change (DontDestroyOnLoad).
+	/// Scene loading: it waits the given delay, loads the scene and removes itself a moment later.
+	/// It lives across the scene change (DontDestroyOnLoad).
 	/// </summary>
 	public class Loading : MonoBehaviour
 	{
 		/// <summary>
-		/// Raised once the loading screen is gone, after the new scene was loaded.
+		/// Raised once the loading is over, a moment after the new scene was loaded.
 		/// </summary>
 		public static event Action OnRemoved;
 
@@ -24,8 +24,8 @@ namespace QUAROBEX
 		}
 
 		/// <summary>
-		/// Shows the loading screen and loads sceneName after delay seconds. While one loading
-		/// screen is showing, another request is ignored.
+		/// Loads sceneName after delay seconds. While one load is under way, another request is
+		/// ignored.
 		/// </summary>
 		public static void Create(string sceneName, float delay = 0)
 		{

@@ -12,11 +12,6 @@ namespace QUAROBEX
         public float completePercent = 0.7f;
         private bool m_isComplete;
 
-        public bool isComplete
-        {
-            get { return m_isComplete; }
-        }
-
         public bool Check()
         {
             if (painter == null) painter = GetComponent<RenderTexturePainter>();

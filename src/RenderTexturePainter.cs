@@ -5,12 +5,11 @@ namespace QUAROBEX
 {
     /// <summary>
     /// A paint canvas over the object's area: a grid of cells that strokes paint (or erase), with
-    /// coverage queries for the completion checkers. A painted cell shows the source texture,
-    /// tinted by the pen colour.
+    /// coverage queries for the completion checkers.
     /// </summary>
     public class RenderTexturePainter : MonoBehaviour
     {
-        private static List<RenderTexturePainter> s_painters = new List<RenderTexturePainter>();
+        private static List<RenderTexturePainter> m_painters = new List<RenderTexturePainter>();
 
         public int gridSize = 32;
         /// <summary>
@@ -74,13 +73,13 @@ namespace QUAROBEX
         void Awake()
         {
             if (canvasMat == null) canvasMat = new Material(Shader.Find("Sprites/Default"));
-            s_painters.RemoveAll(p => p == null);
-            s_painters.Add(this);
+            m_painters.RemoveAll(p => p == null);
+            m_painters.Add(this);
         }
 
         void OnDestroy()
         {
-            s_painters.Remove(this);
+            m_painters.Remove(this);
         }
 
         /// <summary>
@@ -143,7 +142,7 @@ namespace QUAROBEX
             Vector2 point = (cam != null ? cam : Camera.main).ScreenToWorldPoint(screenPos);
             Rect area = GetArea();
             RenderTexturePainter source = null;
-            foreach (RenderTexturePainter painter in s_painters)
+            foreach (RenderTexturePainter painter in m_painters)
             {
                 if (painter != null && painter != this && mat != null && painter.canvasMat == mat) source = painter;
             }
@@ -207,7 +206,7 @@ namespace QUAROBEX
         /// <summary>
         /// The colour of the cell at a world point (clear outside the canvas).
         /// </summary>
-        public Color ColorAt(Vector2 worldPoint)
+        private Color ColorAt(Vector2 worldPoint)
         {
             Rect area = GetArea();
             if (!area.Contains(worldPoint)) return Color.clear;

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace QUAROBEX
 {
 	/// <summary>
-	/// Captures the screen area of its RectTransform and saves PNG files where the levels read
+	/// Gives a texture of its RectTransform's screen area and saves PNG files where the levels read
 	/// them back (the project folder in the editor, persistentDataPath elsewhere).
 	/// </summary>
 	[RequireComponent(typeof(RectTransform))]

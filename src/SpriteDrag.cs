@@ -12,12 +12,11 @@ namespace QUAROBEX
         /// <summary>
         /// Only one sprite is dragged at a time, the first that the press picked.
         /// </summary>
-        private static SpriteDrag s_dragging;
+        private static SpriteDrag m_draggingSprite;
 
         public int dragRayCastMask = ~0;
         /// <summary>
-        /// When true, a press over a UI element would not start a drag; the stand-in pointer is
-        /// never over one.
+        /// When true, a press over a UI element does not start a drag.
         /// </summary>
         public bool dragCheckUGUI = true;
         public float dragOffsetZ;
@@ -39,7 +38,7 @@ namespace QUAROBEX
             Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             if (!m_isDragging)
             {
-                if (Input.GetMouseButtonDown(0) && s_dragging == null && IsPointerOverSelf(point)) BeginDrag(point);
+                if (Input.GetMouseButtonDown(0) && m_draggingSprite == null && IsPointerOverSelf(point)) BeginDrag(point);
                 return;
             }
             if (Input.GetMouseButton(0))
@@ -51,7 +50,7 @@ namespace QUAROBEX
             else
             {
                 m_isDragging = false;
-                s_dragging = null;
+                m_draggingSprite = null;
                 Vector3 pos = transform.position;
                 transform.position = new Vector3(pos.x, pos.y, m_startZ);
                 if (OnEndDragAction != null) OnEndDragAction(gameObject);
@@ -72,14 +71,14 @@ namespace QUAROBEX
         void BeginDrag(Vector2 point)
         {
             m_isDragging = true;
-            s_dragging = this;
+            m_draggingSprite = this;
             m_startZ = transform.position.z;
             m_grabOffset = isDragOriginPoint ? Vector2.zero : (Vector2)transform.position - point;
         }
 
         void OnDestroy()
         {
-            if (s_dragging == this) s_dragging = null;
+            if (m_draggingSprite == this) m_draggingSprite = null;
         }
     }
 }

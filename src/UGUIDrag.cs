@@ -82,7 +82,8 @@ namespace QUAROBEX
         }
 
         /// <summary>
-        /// Stops following the pointer and tweens back to the start place (local: a tool comes back to its slot even if its bar moved); drag is enabled again once back.
+        /// Stops following the pointer and tweens back to the local start place (its slot, even if
+        /// the bar moved); drag is enabled again once back.
         /// </summary>
         public void BackPosition()
         {

@@ -6,7 +6,6 @@ namespace DG.Tweening.Core
     public static class TweenManager
     {
         internal static readonly List<Tween> active = new List<Tween>();
-        public static int ActiveCount => active.Count;
     }
 }
 

@@ -20,7 +20,6 @@ namespace DG.Tweening
         static Vector2 With(Vector2 v, int axis, float x) => axis == 0 ? new Vector2(x, v.y) : new Vector2(v.x, x);
 
         public static Tweener DOMove(this Transform t, Vector3 end, float d) => V3(t, end, d, () => t.position, v => t.position = v);
-        public static Tweener DOMoveX(this Transform t, float end, float d) => F(t, end, d, () => t.position.x, x => t.position = With(t.position, 0, x));
         public static Tweener DOMoveY(this Transform t, float end, float d) => F(t, end, d, () => t.position.y, y => t.position = With(t.position, 1, y));
         public static Tweener DOLocalMove(this Transform t, Vector3 end, float d) => V3(t, end, d, () => t.localPosition, v => t.localPosition = v);
         public static Tweener DOLocalMoveX(this Transform t, float end, float d) => F(t, end, d, () => t.localPosition.x, x => t.localPosition = With(t.localPosition, 0, x));
@@ -35,7 +34,6 @@ namespace DG.Tweening
             return tw;
         }
 
-        public static Tweener DOAnchorPos(this RectTransform t, Vector2 end, float d) => V2(t, end, d, () => t.anchoredPosition, v => t.anchoredPosition = v);
         public static Tweener DOAnchorPosX(this RectTransform t, float end, float d) => F(t, end, d, () => t.anchoredPosition.x, x => t.anchoredPosition = With(t.anchoredPosition, 0, x));
         public static Tweener DOAnchorPosY(this RectTransform t, float end, float d) => F(t, end, d, () => t.anchoredPosition.y, y => t.anchoredPosition = With(t.anchoredPosition, 1, y));
         public static Tweener DOAnchorMax(this RectTransform t, Vector2 end, float d) => V2(t, end, d, () => t.anchorMax, v => t.anchorMax = v);

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce, OutElastic }
+    public enum Ease { Linear, InOutSine, OutQuad, InQuart, OutQuart, InBack, OutBack, OutBounce }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -20,8 +20,8 @@ namespace DG.Tweening
         internal int loops = 1, lastLoop;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool playing = true, started, completed, killed, autoKill = true, nested;
-        internal TweenCallback onStart, onUpdate, onComplete, onKill;
+        internal bool playing = true, started, completed, killed, autoKill = true;
+        internal TweenCallback onComplete;
 
         internal float FullDuration => delay + duration * Math.Max(loops, 1);
         internal bool TargetGone => target is UnityEngine.Object o && o == null;
@@ -35,7 +35,7 @@ namespace DG.Tweening
         internal void Goto(float t)
         {
             if (t < delay) return;
-            if (!started) { started = true; Startup(); onStart?.Invoke(); }
+            if (!started) { started = true; Startup(); }
             float p = t - delay;
             bool done = loops >= 0 && p >= duration * loops;
             int loop = 0; float f = 1f;
@@ -45,7 +45,6 @@ namespace DG.Tweening
             if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1f - f;
             float e = EaseEval.Eval(ease, f);
             Apply(loopType == LoopType.Incremental ? e + loop : e);
-            onUpdate?.Invoke();
             if (done && !completed) { completed = true; onComplete?.Invoke(); }
         }
 
@@ -55,19 +54,9 @@ namespace DG.Tweening
             if (complete && loops >= 0 && !completed) Goto(FullDuration);
             killed = true;
             TweenManager.active.Remove(this);
-            onKill?.Invoke();
         }
 
-        public void Complete() { if (!killed && loops >= 0 && !completed) { elapsed = FullDuration; Goto(elapsed); if (autoKill && !nested) Kill(); } }
-        public bool IsActive() => !killed;
-        public bool IsPlaying() => !killed && playing && !completed;
         public CustomYieldInstruction WaitForCompletion() => new WaitTween(this);
-
-        internal void DoRestart()
-        {
-            elapsed = 0; completed = false; playing = true;
-            if (started) { lastLoop = 0; OnNewLoop(); Apply(0f); }
-        }
 
         class WaitTween : CustomYieldInstruction
         {
@@ -113,31 +102,17 @@ namespace DG.Tweening
     public class Sequence : Tween
     {
         readonly List<(float at, Tween t)> items = new List<(float, Tween)>();
-        float lastAppend;
 
         internal Sequence() { ease = Ease.Linear; TweenManager.active.Add(this); }
 
         public Sequence Insert(float at, Tween t)
         {
             TweenManager.active.Remove(t);
-            t.nested = true;
             items.Add((at, t));
             duration = Math.Max(duration, at + t.FullDuration);
             return this;
         }
-        public Sequence Append(Tween t) { lastAppend = duration; return Insert(duration, t); }
-        public Sequence Join(Tween t) => Insert(lastAppend, t);
-        public Sequence Prepend(Tween t)
-        {
-            float d = t.FullDuration;
-            for (int i = 0; i < items.Count; i++) items[i] = (items[i].at + d, items[i].t);
-            duration += d; lastAppend = 0;
-            items.Insert(0, (0f, t)); TweenManager.active.Remove(t); t.nested = true;
-            return this;
-        }
-        public Sequence AppendInterval(float interval) { duration += interval; return this; }
-        public Sequence InsertCallback(float at, TweenCallback callback) => Insert(at, new Interval(0f) { onComplete = callback });
-        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
+        public Sequence Append(Tween t) { return Insert(duration, t); }
 
         internal override void Apply(float e)
         {
@@ -154,12 +129,6 @@ namespace DG.Tweening
                 t.completed = false; t.lastLoop = 0;
                 if (t.started && !t.killed) { t.OnNewLoop(); t.Apply(0f); }
             }
-        }
-
-        class Interval : Tween
-        {
-            public Interval(float d) { duration = d; }
-            internal override void Apply(float e) { }
         }
     }
 
@@ -202,48 +171,28 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKill = true) where T : Tween { t.autoKill = autoKill; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetRelative<T>(this T t, bool relative = true) where T : Tweener { t.plugOptions.relative = relative; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
         public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
-        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
-        public static T Restart<T>(this T t) where T : Tween { t.DoRestart(); return t; }
     }
 
     static class EaseEval
     {
-        const float S = 1.70158f, S2 = S * 1.525f;
+        const float S = 1.70158f;
 
         public static float Eval(Ease ease, float t)
         {
             if (t <= 0f) return 0f;
             if (t >= 1f) return 1f;
-            float u = t - 1f, h = t * 2f;
+            float u = t - 1f;
             switch (ease)
             {
-                case Ease.InSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2f);
                 case Ease.InOutSine: return -(MathF.Cos(MathF.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return 1f - u * u;
-                case Ease.InOutQuad: return h < 1f ? t * h : 1f - (2f - h) * (2f - h) / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f + u * u * u;
-                case Ease.InOutCubic: return h < 1f ? h * h * h / 2f : 1f + (h - 2f) * (h - 2f) * (h - 2f) / 2f;
                 case Ease.InQuart: return t * t * t * t;
                 case Ease.OutQuart: return 1f - u * u * u * u;
-                case Ease.InOutQuart: return h < 1f ? h * h * h * h / 2f : 1f - MathF.Pow(2f - h, 4f) / 2f;
                 case Ease.InBack: return t * t * ((S + 1f) * t - S);
                 case Ease.OutBack: return 1f + u * u * ((S + 1f) * u + S);
-                case Ease.InOutBack: return h < 1f ? h * h * ((S2 + 1f) * h - S2) / 2f : ((h - 2f) * (h - 2f) * ((S2 + 1f) * (h - 2f) + S2) + 2f) / 2f;
-                case Ease.InBounce: return 1f - Bounce(1f - t);
                 case Ease.OutBounce: return Bounce(t);
-                case Ease.InOutBounce: return h < 1f ? (1f - Bounce(1f - h)) / 2f : (1f + Bounce(h - 1f)) / 2f;
-                case Ease.OutElastic: return MathF.Pow(2f, -10f * t) * MathF.Sin((t * 10f - 0.75f) * (2f * MathF.PI / 3f)) + 1f;
                 default: return t;
             }
         }

@@ -37,7 +37,6 @@ namespace Spine
         }
 
         public void ClearTrack(int trackIndex) { if (trackIndex < tracks.Count) tracks[trackIndex] = null; }
-        public void ClearTracks() => tracks.Clear();
 
         // Advances every track; Complete is raised each time a track's animation reaches its end (once if not looping).
         public void Update(float delta)

@@ -12,18 +12,14 @@ namespace UnityEngine
         // Like Unity, a destroyed component's transform can no longer be reached.
         public Transform transform => m_destroyed && !(this is Transform) ? throw new NullReferenceException("The object of type " + GetType().Name + " has been destroyed but you are still trying to access it.") : m_go?.transform;
         public override string name { get => m_go?.name; set { if (m_go != null) m_go.name = value; } }
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
         internal virtual bool EnabledSelf => true;
 
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
         public bool CompareTag(string t) => m_go.tag == t;
         public void SendMessage(string methodName) => m_go.SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value) => m_go.SendMessage(methodName, value);
 
         // Awake (once) and OnEnable when the object is active in the hierarchy and the component enabled.
         internal void Wake()

@@ -156,8 +156,6 @@ namespace UnityEngine
         public static void Schedule(float delay, Action a) => Schedule(delay, a, null, null);
         internal static void Schedule(float delay, Action a, Object owner, string name) =>
             s_sched.Add(new Sched { due = Time.s_time + delay, act = a, owner = owner, name = name });
-        internal static void Unschedule(Object owner, string name) =>
-            s_sched.RemoveAll(s => ReferenceEquals(s.owner, owner) && (name == null || s.name == name));
 
         public static void Step(float dt = 1 / 30f)
         {
@@ -255,11 +253,6 @@ namespace UnityEngine
         public static bool PointerDown(GameObject go) => Deliver<IPointerDownHandler>(go, true, null, h => h.Item1.OnPointerDown(h.Item2));
         public static bool PointerUp(GameObject go) => Deliver<IPointerUpHandler>(go, false, null, h => h.Item1.OnPointerUp(h.Item2));
         public static bool Click(GameObject go) => Deliver<IPointerClickHandler>(go, null, null, h => h.Item1.OnPointerClick(h.Item2));
-        public static bool Tap(GameObject go)
-        {
-            bool a = PointerDown(go), b = PointerUp(go), c = Click(go);
-            return a || b || c;
-        }
         public static bool BeginDrag(GameObject go, Vector3 screenPos) => Deliver<IBeginDragHandler>(go, true, screenPos, h => h.Item1.OnBeginDrag(h.Item2));
         public static bool Drag(GameObject go, Vector3 screenPos) => Deliver<IDragHandler>(go, true, screenPos, h => h.Item1.OnDrag(h.Item2));
         public static bool EndDrag(GameObject go, Vector3 screenPos) => Deliver<IEndDragHandler>(go, false, screenPos, h => h.Item1.OnEndDrag(h.Item2));

@@ -19,12 +19,9 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public Vector2 position;
         public GameObject pointerPress, pointerDrag;
-        public InputButton button;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public PointerEventData() : base(EventSystem.current) { }
     }
 
     // The scene's EventSystem; `current` is the last one enabled (null when the scene has none).

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, params object[] fixedArgs) =>
             m_Persistent.Add(new PersistentCall { target = target, method = methodName, args = fixedArgs });
         protected void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
-        protected void Remove(Delegate d) { int i = m_Calls.LastIndexOf(d); if (i >= 0) m_Calls.RemoveAt(i); }
 
         // Runs the persistent calls (skipping destroyed targets); returns the runtime listeners to run next.
         protected Delegate[] InvokePersistent(params object[] args)
@@ -62,14 +61,11 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction a in InvokePersistent()) a(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in InvokePersistent(arg0)) a(arg0); }
     }
 }

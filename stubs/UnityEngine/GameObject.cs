@@ -12,7 +12,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -122,9 +121,6 @@ namespace UnityEngine
             return default;
         }
 
-        public bool CompareTag(string t) => tag == t;
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             foreach (var c in m_comps.ToArray())
@@ -165,12 +161,6 @@ namespace UnityEngine
                 var f = FindIn(ch.gameObject, parts, false);
                 if (f != null) return f;
             }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var c in EngineHost.ActiveComponents())
-                if (c is Transform && c.gameObject.tag == tag) return c.gameObject;
             return null;
         }
     }

@@ -39,11 +39,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null && c.m_owner == this) c.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineHost.Coroutines.ToArray()) if (c.m_owner == this && c.m_root == routine) c.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (var c in EngineHost.Coroutines.ToArray()) if (c.m_owner == this) c.Stop();
@@ -51,8 +46,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             EngineHost.Schedule(time, () => { if (this) SendTo(methodName); }, this, methodName);
-        public void CancelInvoke() => EngineHost.Unschedule(this, null);
-        public void CancelInvoke(string methodName) => EngineHost.Unschedule(this, methodName);
         void SendTo(string methodName)
         {
             for (var t = GetType(); t != null; t = t.BaseType)
@@ -61,8 +54,6 @@ namespace UnityEngine
                 if (m != null) { EngineHost.Call(this, m); return; }
             }
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Magic methods found by reflection over the whole class chain (private ones too), cached per type.
@@ -102,8 +93,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -112,32 +101,17 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_cond;
-        public WaitUntil(Func<bool> predicate) { m_cond = predicate; }
-        public override bool keepWaiting => !m_cond();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_cond;
-        public WaitWhile(Func<bool> predicate) { m_cond = predicate; }
-        public override bool keepWaiting => m_cond();
-    }
-
     // A running coroutine: a stack of enumerators (nested IEnumerator yields) and what the top one waits for.
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         double m_until;
         int m_frame;
         internal bool m_done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; m_root = routine; m_stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; m_stack.Push(routine); }
 
         internal void Stop() { m_done = true; m_stack.Clear(); EngineHost.Coroutines.Remove(this); }
 

@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics

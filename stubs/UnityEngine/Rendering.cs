@@ -37,7 +37,6 @@ namespace UnityEngine
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
     }
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }

@@ -9,9 +9,8 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_time, s_unscaled;
+        internal static double s_time;
         public static float time => (float)s_time;
-        public static float unscaledTime => (float)s_unscaled;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
@@ -19,9 +18,9 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt; deltaTime = dt * timeScale;
-            s_unscaled += dt; s_time += deltaTime; frameCount++;
+            s_time += deltaTime; frameCount++;
         }
-        internal static void Clear() { s_time = s_unscaled = 0; deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Clear() { s_time = 0; deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
     }
 
     // Mouse state set by EngineHost's pointer calls; Down/Up hold during the frame step right after the change.
@@ -30,7 +29,6 @@ namespace UnityEngine
         static readonly bool[] s_held = new bool[3];
         static readonly int[] s_downFrame = { -1, -1, -1 }, s_upFrame = { -1, -1, -1 };
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
         public static bool GetMouseButton(int b) => s_held[b];
         public static bool GetMouseButtonDown(int b) => s_downFrame[b] == Time.frameCount;
         public static bool GetMouseButtonUp(int b) => s_upFrame[b] == Time.frameCount;
@@ -51,39 +49,27 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width => 1280;
-        public static int height => 720;
     }
 
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Trace("log: " + message);
-        public static void LogWarning(object message) => EngineHost.Trace("log: " + message);
-        public static void LogError(object message) => EngineHost.Trace("log: " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogException(Exception e) => EngineHost.Trace("exception: " + e);
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string dataPath => Path.Combine(EngineHost.RepoRoot, "Assets");
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string persistentDataPath
         {
             get { var p = EngineHost.PersistentDataPath; Directory.CreateDirectory(p); return p; }
         }
-        public static void OpenURL(string url) => EngineHost.Trace("url: " + url);
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1f;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {
@@ -102,18 +88,8 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         static readonly string[] s_names = { "Default", null, null, null, null, "UI", null, null, "SpriteDragLayer" };
         public static int NameToLayer(string name) => Array.IndexOf(s_names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] ?? "" : "";
-        public static int GetMask(params string[] names)
-        {
-            int m = 0;
-            foreach (var n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     // Kept in <persistent>/playerprefs.txt, one "key<TAB>type<TAB>value" line each, written on every change.
@@ -168,22 +144,13 @@ namespace UnityEngine
 
         static void Set(string key, object v) { Data[key] = v; Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
     }
 
     // Orthographic with a fixed linear mapping: screen = (world - camera position) * 72 + (640, 360); z passes through.
     public class Camera : Behaviour
     {
         public bool orthographic = true;
-        public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -214,23 +181,12 @@ namespace UnityEngine
             return new Ray(new Vector3(w.x, w.y, transform.position.z), Vector3.forward);
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => EngineHost.LoadScene(sceneName);
-        public static Scene GetActiveScene() => new Scene { name = EngineHost.CurrentScene };
     }
 }

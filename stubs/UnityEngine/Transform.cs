@@ -85,7 +85,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : EngineHost.Roots.IndexOf(gameObject);
         public void SetSiblingIndex(int i)
         {
             if (m_parent == null) return;
@@ -93,10 +92,7 @@ namespace UnityEngine
             l.Remove(this);
             l.Insert(Mathf.Clamp(i, 0, l.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
         internal virtual void CopyLocalFrom(Transform s) { m_pos = s.m_pos; m_scale = s.m_scale; m_euler = s.m_euler; }
 
@@ -124,7 +120,6 @@ namespace UnityEngine
             get => new Vector2(m_pos.x, m_pos.y);
             set => m_pos = new Vector3(value.x, value.y, m_pos.z);
         }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
         internal override void CopyLocalFrom(Transform s)
         {
             base.CopyLocalFrom(s);

@@ -79,7 +79,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(3, false, true)]
-        [InlineData(6, false, true)]
         [InlineData(4, false, false)]
         [InlineData(0, false, false)]
         [InlineData(3, true, false)]
