@@ -11,8 +11,9 @@ namespace QUAROBEX
 	public class ScreenCaptureRect : MonoBehaviour
 	{
 		/// <summary>
-		/// A texture of the rect's size on screen (sizeDelta times lossyScale in world units, times the
-		/// main camera's pixels per unit; at least 1x1).
+		/// Reads the rect's area of the screen into a new texture: its size is sizeDelta times lossyScale
+		/// in world units, times the main camera's pixels per unit (at least 1x1), placed around the
+		/// rect's pivot as the main camera sees it.
 		/// </summary>
 		public Texture2D Capture()
 		{
@@ -22,7 +23,11 @@ namespace QUAROBEX
 			Vector3 scale = rt.lossyScale * ppu;
 			int width = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.x * scale.x)));
 			int height = Mathf.Max(1, Mathf.RoundToInt(Mathf.Abs(rt.sizeDelta.y * scale.y)));
-			return new Texture2D(width, height, TextureFormat.RGB24, false);
+			Vector3 pivot = cam != null ? cam.WorldToScreenPoint(rt.position) : rt.position;
+			var texture = new Texture2D(width, height, TextureFormat.RGB24, false);
+			texture.ReadPixels(new Rect(pivot.x - width * rt.pivot.x, pivot.y - height * rt.pivot.y, width, height), 0, 0);
+			texture.Apply();
+			return texture;
 		}
 
 		public void SaveToLocal(byte[] png, string fileName)

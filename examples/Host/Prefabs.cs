@@ -45,15 +45,17 @@ namespace Host
                 Build.Image("Block", root, 0, 0, 1280, 720);
                 return root.gameObject;
             });
-            foreach (var name in new[] { "StepParticle", "PopupParticle", "SelectParticle", "LevelFinishParticle" })
+            foreach (var name in new[] { "PopupParticle", "SelectParticle", "LevelFinishParticle" })
                 Build.Prefab(name, () => Build.Particle(name, null).gameObject);
-            // Instantiated by LevelUIController without a Play call: it plays on awake.
-            Build.Prefab("particles_tools_settlement", () =>
-            {
-                var p = Build.Particle("particles_tools_settlement", null);
-                p.playOnAwake = true;
-                return p.gameObject;
-            });
+            // Instantiated without a Play call (by LevelUIController, and by the treatment's medicine):
+            // they play on awake.
+            foreach (var name in new[] { "StepParticle", "particles_tools_settlement" })
+                Build.Prefab(name, () =>
+                {
+                    var p = Build.Particle(name, null);
+                    p.playOnAwake = true;
+                    return p.gameObject;
+                });
         }
 
         // A popup root (with a backdrop Image) and its "CloseBtn"; add the popup's own parts to it.

@@ -47,11 +47,18 @@ namespace UnityEngine
     }
 
     // A play is traced as "particle: <object name>"; with playOnAwake it plays when its object wakes (a prefab's copy).
+    // Play again in the frame its play started (on awake, say) is the same play.
     public class ParticleSystem : Component
     {
         public bool playOnAwake;
+        [NonSerialized] int m_Frame = -1;
         void Awake() { if (playOnAwake) Play(); }
-        public void Play() => EngineHost.Trace("particle: " + name);
+        public void Play()
+        {
+            if (m_Frame == Time.frameCount) return;
+            m_Frame = Time.frameCount;
+            EngineHost.Trace("particle: " + name);
+        }
     }
 
     public class AudioClip : Object

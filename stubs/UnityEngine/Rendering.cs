@@ -61,6 +61,10 @@ namespace UnityEngine
             this.width = width; this.height = height;
         }
 
+        // Nothing is drawn in this stand-in, so the screen has no pixels to read: the texture's stay blank.
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+
         static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
 
         // Reads the size from the PNG's IHDR chunk.

@@ -34,7 +34,9 @@ namespace Game.Tests
             for (int i = 1; i <= 3; i++) w.Run(Drag("Towel", "Water/Water" + i, "2"), "wait 0.5");
             Assert.Empty(TestWorld.Find(Lily + "Water").GetComponentsInChildren<SpriteRenderer>());
             for (int i = 1; i <= 3; i++) w.Run(Drag("Needle", "Holes/hole" + i), "wait 4");
+            int traced = w.Trace.Count;
             for (int i = 1; i <= 3; i++) w.Run(Drag("Medicine", "Wounds/Wound" + i), "wait 0.5");
+            Assert.Equal(3, w.Trace.Skip(traced).Count(l => l == "particle: StepParticle(Clone)"));
             w.Run(Drag("Herb", "Knee"));
             Assert.False(TestWorld.Get<Collider2D>(Lily + "Neck").enabled);
             w.Run("tap Canvas/HerbPopup(Clone)/HerbBtn", "wait 1");
