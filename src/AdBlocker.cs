@@ -80,10 +80,12 @@ namespace QUAROBEX
 					PluginManager.Instance.OnAdsWillRemoveHandler += callback;
 
                     Action<AdType> adsShow = null;
-					// Once the show event arrives, the 5-second timeout in Update stops counting.
+					// Once the show event arrives, this call's blocker stops its 5-second timeout in
+					// Update. Its own reference is kept, since the timeout clears adBlocker.
+					AdBlocker shownBlocker = adBlocker;
 					adsShow = delegate (AdType adType) {
 						if (adType == AdType.INTERSTITIAL) {
-							adBlocker.m_adsShowSuccess = false;
+							shownBlocker.m_adsShowSuccess = false;
 							PluginManager.Instance.OnAdsShowHandler -= adsShow;
 						}
 					};

@@ -51,8 +51,14 @@ namespace QUAROBEX
             Vector3 pos = roadLvs.GetChild(m_currentLv - 1).position;
             sign.position = new Vector2(pos.x + 0.05f, pos.y + 0.6f);
             
-            // UnlockMapLv removes this listener itself, so the event is handled once per map load.
+            // UnlockMapLv removes this listener itself, so the event is handled once per map load;
+            // OnDestroy removes it when the map is left before the event.
             Messenger.AddListener("event_unlock_level", UnlockMapLv);
+        }
+
+        private void OnDestroy()
+        {
+            Messenger.RemoveListener("event_unlock_level", UnlockMapLv);
         }
 
         /// <summary>

@@ -232,8 +232,8 @@ namespace QUAROBEX
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
                 RaycastHit hit;
-                // While held on a button the deer moves at speed 10 and the return skips the fail
-                // check and auto-drift for this frame.
+                // While held on a button the deer moves at speed 10 and, while it is still within
+                // bounds, the return skips the fail check and auto-drift for this frame.
                 if (Physics.Raycast(ray, out hit) && Input.GetMouseButton(0))
                 {//点击射线碰撞器控制移动
                     if (hit.collider.gameObject.name == "RightBtn")
@@ -255,7 +255,8 @@ namespace QUAROBEX
                     DeerPosition(10);
                     PointerPosition(10);
 
-                    return;
+                    if (origionX > -2 && origionX < 2)
+                        return;
                 }
                 //判断是否失败
                 if (origionX <= 0 && origionX > -2)

@@ -51,5 +51,19 @@ namespace Game.Tests
             Assert.Equal(neverShown ? 1 : 0, w.Trace.Count(l => l == "log: RemoveBlocker--overtime"));
             Assert.Equal(!removedByPurchase, w.Trace.Contains("log: AdsSuccessTrue"));
         }
+
+        [Fact]
+        public void AnAdShownAfterTheTimeoutStillRunsAfterAdsWhenItCloses()
+        {
+            using var w = new TestWorld("MapScene");
+            w.Wait(0.1f);
+            PluginManager.Instance.adsPlugin.showDelay = 6;
+            int after = 0;
+            AdBlocker.ShowInterstitialAds(() => after++);
+            w.Wait(5.5f);
+            Assert.Null(Blocker);
+            w.Wait(3);
+            Assert.Equal(1, after);
+        }
     }
 }

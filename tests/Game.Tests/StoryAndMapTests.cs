@@ -40,6 +40,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "Lv1", "Lv2", "Lv3" }, Walk(w));
             Assert.Equal(MyScenesConfigs.LevelScenes[2], w.Scene);
             Assert.Equal(3, PlayerPrefs.GetInt("CurrentLv"));
+            // The map left behind no listener for a purchase made in the level.
+            w.Wait(0.1f);
+            Assert.DoesNotContain(((System.Delegate)TestWorld.Events["event_unlock_level"]).GetInvocationList(), d => d.Target is Object o && o == null);
         }
 
         [Fact]

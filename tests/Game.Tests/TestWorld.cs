@@ -31,10 +31,13 @@ namespace Game.Tests
             BillingService.ClearForTest();
             BasePageManager.sharedData.Clear();
             MapPageManager.lvInCount = 0;
-            ((IDictionary)typeof(Messenger).GetField("m_events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            Events.Clear();
             Registry.RegisterAll();
             if (scene != null) Load(scene);
         }
+
+        // Messenger's listeners by event name.
+        public static IDictionary Events => (IDictionary)typeof(Messenger).GetField("m_events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         public TestWorld Load(string scene)
         {
