@@ -149,11 +149,8 @@ public class NailPopup : BasePopUp
                                                                         1 << LayerMask.NameToLayer("UI"));
                 if (tempDragColliders == null || tempDragColliders.Length == 0)
                 {
-                    // The transform is kept so the shrink tween can run after Destroy(obj). Unity
-                    // destroys the object at frame end, so the tween may stop early; the second
-                    // Destroy clears whatever is left.
+                    // The sticker shrinks away and is destroyed when the tween completes.
                     Transform temp = obj.transform;
-                    Destroy(obj);
                     temp.DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
                     {
                         Destroy(temp.gameObject);
