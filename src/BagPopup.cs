@@ -172,7 +172,7 @@ namespace QUAROBEX
 				clone.transform.localPosition = new Vector3(0, 0, 0);
 				clone.transform.localScale = Vector3.one;
 				SpriteRenderer sr = clone.AddComponent<SpriteRenderer>();
-				sr.transform.gameObject.layer = LayerMask.NameToLayer("SpriteDragLayer");
+				clone.layer = LayerMask.NameToLayer("SpriteDragLayer");
 				sr.sprite = image.sprite;
 				sr.sortingLayerName = "UI";
 				sr.sortingOrder = 8;
@@ -249,17 +249,15 @@ namespace QUAROBEX
 		{
 			base.OnClose();
 			Transform bag = Instantiate(bagPainter.transform.parent);
-			bag.transform.parent = PackageManager.Instance.pageViewController.belt.transform.parent.Find("Bag");
+			bag.parent = PackageManager.Instance.pageViewController.belt.transform.parent.Find("Bag");
 			bag.localRotation = Quaternion.Euler(0, 0, 110);
 			bag.localScale = Vector3.one * 0.00775f;
 			bag.localPosition = new Vector3(3.58146f, 1.16718f, 90);
-			SpriteRenderer[] srs = bag.GetComponentsInChildren<SpriteRenderer>();
-			foreach (var item in srs)
+			foreach (var item in bag.GetComponentsInChildren<SpriteRenderer>())
 			{
 				item.sortingLayerName = "Default";
 			}
-			RenderTexturePainter[] rtps = bag.GetComponentsInChildren<RenderTexturePainter>();
-			foreach (var item in rtps)
+			foreach (var item in bag.GetComponentsInChildren<RenderTexturePainter>())
 			{
 				item.sortingLayerName = "Default";
 			}

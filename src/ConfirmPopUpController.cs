@@ -17,7 +17,7 @@ namespace QUAROBEX
 		{
 			RectTransform rt = Resources.Load<RectTransform> (FileUtil.pathPrex + "ConfirmPopUp");
 			if (rt) {
-				RectTransform panel = (RectTransform)GameObject.Instantiate (rt);
+				RectTransform panel = GameObject.Instantiate (rt);
 				panel.SetParent (GameObject.Find ("/Canvas").transform);
 				panel.localScale = Vector3.one;
 				panel.localPosition = Vector3.zero;

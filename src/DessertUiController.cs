@@ -83,10 +83,9 @@ public class DessertUiController : LevelUIController
 	{
 		if (icons)
 		{
-			ToolIconButton[] bts = icons.GetComponentsInChildren<ToolIconButton>(true);
-			foreach (ToolIconButton i in bts)
+			foreach (ToolIconButton tib in icons.GetComponentsInChildren<ToolIconButton>(true))
 			{
-				i.Unlock(false);
+				tib.Unlock(false);
 			}
 		}
 	}

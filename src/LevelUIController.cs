@@ -117,8 +117,8 @@ namespace QUAROBEX
         {
             // Inactive children are included, so hidden tools count toward the total needed to
             // finish the level.
-            m_toolsCount = toolsBar.transform.GetComponentsInChildren<BaseTool>(true).Length;
-            m_tools = toolsBar.transform.GetComponentsInChildren<BaseTool>(true);
+            m_toolsCount = toolsBar.GetComponentsInChildren<BaseTool>(true).Length;
+            m_tools = toolsBar.GetComponentsInChildren<BaseTool>(true);
             foreach (var item in tools)
             {
                 // Tools are keyed by GameObject name. These names need to match the strings sent

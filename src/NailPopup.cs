@@ -125,7 +125,7 @@ public class NailPopup : BasePopUp
             SpriteRenderer stickerSr = sticker.AddComponent<SpriteRenderer>();
             // The sticker goes on SpriteDragLayer and the drag ray uses only that layer, so a drag
             // picks stickers and not other colliders.
-            stickerSr.transform.gameObject.layer = LayerMask.NameToLayer("SpriteDragLayer");
+            sticker.layer = LayerMask.NameToLayer("SpriteDragLayer");
             stickerSr.sprite = icon.sprite;
             stickerSr.sortingLayerName = "UI";
             stickerSr.sortingOrder = 8;

@@ -179,7 +179,7 @@ namespace QUAROBEX
                     lilyTalk.transform.DOLocalMoveX(7f,0.8f).OnComplete(()=>
                     {
                         StartCoroutine(ShowUI());
-                        lilyTalk.transform.gameObject.SetActive(false);
+                        lilyTalk.gameObject.SetActive(false);
                     });
                 }
                 else if(index == 8)

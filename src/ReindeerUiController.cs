@@ -148,7 +148,7 @@ namespace QUAROBEX
                         StartCoroutine(ShowUI());
                         //初始化场景二
                         transform.Find("ReindeerUi").gameObject.SetActive(true);
-                        elsaTalk.transform.gameObject.SetActive(false);
+                        elsaTalk.gameObject.SetActive(false);
                         lilyTalk.transform.parent.gameObject.SetActive(false);
                         perspectiveCamera.gameObject.SetActive(true);
                         orthographicCamera.gameObject.SetActive(false);
@@ -188,7 +188,7 @@ namespace QUAROBEX
             perspectiveCamera.gameObject.SetActive(false);
             orthographicCamera.gameObject.SetActive(true);
             transform.GetComponent<Canvas>().worldCamera = orthographicCamera;
-            elsaTalk.transform.gameObject.SetActive(true);
+            elsaTalk.gameObject.SetActive(true);
             elsaTalk.transform.DOLocalMoveX(-141, .8f);
             lilyTalk.transform.DOLocalMoveX(1.28f, .8f);
             yield return new WaitForSeconds(1f);

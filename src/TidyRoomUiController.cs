@@ -239,8 +239,8 @@ namespace QUAROBEX {
 					lilyTalk.transform.DOLocalMoveX(700, 0.8f).OnComplete(() =>
 					{
 						StartCoroutine(ShowUI());
-						Destroy(elsaTalk.transform.gameObject);
-						Destroy(lilyTalk.transform.gameObject);
+						Destroy(elsaTalk.gameObject);
+						Destroy(lilyTalk.gameObject);
 						bg.transform.Find("GameLayer").gameObject.SetActive(true);
 					});
 					// Returns so no line 11 is asked for past the end of the arrays.
@@ -339,7 +339,7 @@ namespace QUAROBEX {
 				{
 					if (!curtain.gameObject.activeSelf)
 					{
-						curtain.gameObject.gameObject.SetActive(true);
+						curtain.gameObject.SetActive(true);
 					}
 				});
 		}

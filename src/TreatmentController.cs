@@ -275,8 +275,7 @@ namespace QUAROBEX
                 // Disabled at once so the stitched hole can't trigger the needle again during the
                 // one-second wait before it fades.
                 tool.currentCollider.enabled = false;
-                Collider2D col = tool.currentCollider;
-                StartCoroutine(DestroyHole(col));
+                StartCoroutine(DestroyHole(tool.currentCollider));
                 m_needleToolCount++;
                 if (m_needleToolCount == 3)
                 {

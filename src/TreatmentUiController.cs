@@ -61,8 +61,6 @@ namespace QUAROBEX
             if (m_isSpeak)
             {
                 AnimatorStateInfo lt = lilyTalk.GetCurrentAnimatorStateInfo(0);
-
-                AnimatorStateInfo et = elsaTalk.GetCurrentAnimatorStateInfo(0);
                 if (lt.normalizedTime >= 1)
                 {
                     if (lt.IsName("level 4_speak1") || lt.IsName("level 4_speak2"))
@@ -133,7 +131,7 @@ namespace QUAROBEX
                     lilyTalk.transform.DOScale(1.8f, 0.8f);
                     lilyTalk.transform.DOLocalMove(new Vector2(0.3f, -12.8f), 0.8f).OnComplete(()=> {
                         StartCoroutine(ShowUI());
-                        elsaTalk.transform.gameObject.SetActive(false);
+                        elsaTalk.gameObject.SetActive(false);
                     });
          
                 }
@@ -157,7 +155,7 @@ namespace QUAROBEX
         void ShowEndTalk()
         {
             lilyTalk.Play("huxi");
-            elsaTalk.transform.gameObject.SetActive(true);
+            elsaTalk.gameObject.SetActive(true);
             elsaTalk.transform.DOLocalMoveX(-141, 0.8f);
             lilyTalk.transform.DOScale(0.6f, 0.8f);
             lilyTalk.transform.DOLocalMove(new Vector2(1.8f, -2.8f), 0.8f).OnComplete(() => {
