@@ -9,12 +9,12 @@ namespace QUAROBEX
     {
         public float scrollSpeed;
         public float tileSizeZ;
-        private Vector3 starPosition;
+        private Vector3 startPosition;
         private bool isEnd = true;
 
         void Start()
         {
-            starPosition = transform.localPosition;
+            startPosition = transform.localPosition;
         }
 
         void Update()
@@ -28,7 +28,7 @@ namespace QUAROBEX
             // 7 gives 4.
             float newPosition = Mathf.Repeat(Time.time * scrollSpeed, tileSizeZ);
 
-            transform.localPosition = starPosition + new Vector3(0, newPosition, newPosition);
+            transform.localPosition = startPosition + new Vector3(0, newPosition, newPosition);
 
 
         }

@@ -72,8 +72,8 @@ namespace QUAROBEX
         {
             // Random.Range with int bounds excludes the upper bound, so this yields 0 or 1, an
             // even pick of starting side.
-            int a = Random.Range(0, 2);
-            if (a == 0)
+            int random = Random.Range(0, 2);
+            if (random == 0)
                 m_direction = Direction.Left;
             else
                 m_direction = Direction.Right;

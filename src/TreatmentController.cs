@@ -95,10 +95,10 @@ namespace QUAROBEX
                 // ReadAllBytes throws if the file is absent, so bagScreenShot must only be set
                 // once bag.png has been written.
                 var bytes = System.IO.File.ReadAllBytes(fileName);
-                var texture111 = LoadImage(bytes);
+                var texture = LoadImage(bytes);
                 bagImg.enabled = true;
-                bagImg.sprite = Sprite.Create(texture111,
-                new Rect(0, 0, texture111.width, texture111.height), new Vector2(0.5f, 0.5f),
+                bagImg.sprite = Sprite.Create(texture,
+                new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f),
                 100);
             }
             else
@@ -230,36 +230,36 @@ namespace QUAROBEX
             Vector3 delta = tool.drager.orginToTriggerOffset;
 
             Vector3 pos1 = tool.currentCollider.transform.Find("p1").position + delta;
-            Vector3 pos3 = tool.currentCollider.transform.Find("p2").position + delta;
-            Vector3 pos5 = tool.currentCollider.transform.Find("p3").position + delta;
-            Vector3 pos7 = tool.currentCollider.transform.Find("p4").position + delta;
-            Vector3 pos9 = tool.currentCollider.transform.Find("p5").position + delta;
-            Vector3 pos11 = tool.currentCollider.transform.Find("p6").position + delta;
+            Vector3 pos2 = tool.currentCollider.transform.Find("p2").position + delta;
+            Vector3 pos3 = tool.currentCollider.transform.Find("p3").position + delta;
+            Vector3 pos4 = tool.currentCollider.transform.Find("p4").position + delta;
+            Vector3 pos5 = tool.currentCollider.transform.Find("p5").position + delta;
+            Vector3 pos6 = tool.currentCollider.transform.Find("p6").position + delta;
 
             // Dragging is off during the six 0.5 s moves (3 s in all) so the player cannot pull
             // the needle off its path.
             tool.SetDragEnable(false);
 
-            Transform drager = tool.drager.dragTarget;
+            Transform dragTarget = tool.drager.dragTarget;
             Sequence sqc = DOTween.Sequence();
-            sqc.Append(drager.DOMove(pos1, 0.5f));
-            sqc.Append(drager.DOMove(pos3, 0.5f).OnComplete(() =>
+            sqc.Append(dragTarget.DOMove(pos1, 0.5f));
+            sqc.Append(dragTarget.DOMove(pos2, 0.5f).OnComplete(() =>
             {
                 // The hole sprite swaps to _2, _3 and then _4 after every second point, showing
                 // the stitch progress.
                 SpriteLoader.LoadSpriteAndReplace(SpriteLoader.ResourceType.StreamingAssets, FileUtil.pathPrex + "Treatment/" + hole.name + "_2.png", hole);
 
             }));
-            sqc.Append(drager.DOMove(pos5, 0.5f));
+            sqc.Append(dragTarget.DOMove(pos3, 0.5f));
 
-            sqc.Append(drager.DOMove(pos7, 0.5f).OnComplete(() =>
+            sqc.Append(dragTarget.DOMove(pos4, 0.5f).OnComplete(() =>
             {
                 SpriteLoader.LoadSpriteAndReplace(SpriteLoader.ResourceType.StreamingAssets, FileUtil.pathPrex + "Treatment/" + hole.name + "_3.png", hole);
             }));
-            sqc.Append(drager.DOMove(pos9, 0.5f));
+            sqc.Append(dragTarget.DOMove(pos5, 0.5f));
 
             sqc.Append(
-                drager.DOMove(pos11, 0.5f).OnComplete(() => { SpriteLoader.LoadSpriteAndReplace(SpriteLoader.ResourceType.StreamingAssets, FileUtil.pathPrex + "Treatment/" + hole.name + "_4.png", hole); })
+                dragTarget.DOMove(pos6, 0.5f).OnComplete(() => { SpriteLoader.LoadSpriteAndReplace(SpriteLoader.ResourceType.StreamingAssets, FileUtil.pathPrex + "Treatment/" + hole.name + "_4.png", hole); })
 
             );
             sqc.Play();
