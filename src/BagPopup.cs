@@ -169,7 +169,7 @@ namespace QUAROBEX
 				Image image = go.transform.Find("Icon").GetComponent<Image>();
 				GameObject clone = new GameObject(image.sprite.name);
 				clone.transform.parent = stickerContainer;
-				clone.transform.localPosition = new Vector3(0, 0, 0);
+				clone.transform.localPosition = Vector3.zero;
 				clone.transform.localScale = Vector3.one;
 				SpriteRenderer sr = clone.AddComponent<SpriteRenderer>();
 				clone.layer = LayerMask.NameToLayer("SpriteDragLayer");

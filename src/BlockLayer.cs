@@ -30,7 +30,7 @@ namespace QUAROBEX
 			rt.sizeDelta = Vector2.zero;
 			rt.anchoredPosition = Vector2.zero;
 			Image image = m_layer.AddComponent<Image>();
-			image.color = new Color(0, 0, 0, 0);
+			image.color = Color.clear;
 			image.raycastTarget = true;
 		}
 

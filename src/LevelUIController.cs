@@ -328,7 +328,7 @@ namespace QUAROBEX
             yield return new WaitForSeconds(delay);
             // The next map is unlocked only below level 7, and only if it is not already unlocked,
             // so replaying an earlier level never lowers the saved unlock level.
-            if (UnlockManager.currentLv < 7 &&
+            if (UnlockManager.currentLv < MapPageManager.totalLv &&
                 UnlockManager.instance.GetUnlockMapLevel() < UnlockManager.currentLv + 1)
             {
                 BasePageManager.sharedData["UnlockedMap"] = UnlockManager.currentLv + 1;
@@ -341,7 +341,7 @@ namespace QUAROBEX
                 Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2, 0, 0)));
             AudioManager.Instance.PlaySoundEffect(FileUtil.pathPrex + "Effect/MagicWand");
             // Level 7 does not load the map scene after the celebration.
-            if (UnlockManager.currentLv != 7)
+            if (UnlockManager.currentLv != MapPageManager.totalLv)
             {
                 Loading.Create("MapScene", 3f);
             }

@@ -133,7 +133,7 @@ namespace QUAROBEX
             AudioManager.Instance.PlaySoundEffect(FileUtil.pathPrex + "UI/button_common");
 
             Sequence sequence = DOTween.Sequence();
-            Vector3 originScale = new Vector3(1, 1, 1);
+            Vector3 originScale = Vector3.one;
             float scaleSpan = 0.13f;
             float scaleDuration = 0.1f;
             // This is a squash and stretch: 1.13×0.87, then 0.87×1.13, each over 0.1 s, then back

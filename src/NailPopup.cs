@@ -119,7 +119,7 @@ public class NailPopup : BasePopUp
 
             GameObject sticker = new GameObject(icon.sprite.name);
             sticker.transform.parent = stickerContainer;
-            sticker.transform.localPosition = new Vector3(0, 0, 0);
+            sticker.transform.localPosition = Vector3.zero;
             sticker.transform.localScale = Vector3.one;
 
             SpriteRenderer stickerSr = sticker.AddComponent<SpriteRenderer>();

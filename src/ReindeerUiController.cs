@@ -276,9 +276,9 @@ namespace QUAROBEX
         IEnumerator LevelDone(float delay)
         {
             yield return new WaitForSeconds(delay);
-            // Levels up to 7 can unlock a next level; the stored level only rises, so replaying an
-            // earlier level never lowers progress.
-            if (UnlockManager.currentLv < 7)
+            // Levels below the last (7) unlock a next level; the stored level only rises, so
+            // replaying an earlier level never lowers progress.
+            if (UnlockManager.currentLv < MapPageManager.totalLv)
             {
                 if (UnlockManager.instance.GetUnlockMapLevel() < UnlockManager.currentLv + 1)
                 {
