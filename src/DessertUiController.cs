@@ -29,8 +29,7 @@ public class DessertUiController : LevelUIController
 	private bool m_isShowIconsBar;
 	private GameObject m_streetGroup;
     /// <summary>
-    /// Lines, clip paths and lengths use the same index. Clip paths and lengths have one entry
-    /// fewer than the lines, so the last line has no clip.
+    /// Lines, clip paths and lengths use the same index, one entry for each of the eight lines.
     /// </summary>
     private string[] m_voicesText = {
 		"When they go to the square in the city, Elsa saw a guy looking at her. " +

@@ -85,11 +85,11 @@ namespace QUAROBEX
                 {
                     // In the editor, trimming the last 7 characters removes "/Assets", so the file
                     // sits in the project root.
-                    fileName = Application.dataPath.Substring(0, Application.dataPath.Length - 7) + "/" + "bag" + ".png";
+                    fileName = Application.dataPath.Substring(0, Application.dataPath.Length - 7) + "/bag.png";
                 }
                 else
                 {
-                    fileName = Application.persistentDataPath + "/" + "bag" + ".png";
+                    fileName = Application.persistentDataPath + "/bag.png";
                     Debug.Log("ios----" + Application.persistentDataPath);
                 }
                 // ReadAllBytes throws if the file is absent, so bagScreenShot must only be set
